@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using I2.Loc;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -20,6 +21,8 @@ public class TestBase : IDisposable
 
     public TestBase()
     {
+        // The screens go before the managers that their OnDestroy calls.
+        SceneManager.LoadSceneAsync("TestScene");
         foreach (GameObject gameObject in Object.FindObjectsOfType<GameObject>()) Object.Destroy(gameObject);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
         Environment.SetEnvironmentVariable("SERVER_URL", null);
