@@ -22,7 +22,8 @@ public static class ScreenHost
 
     public static int Main(string[] args)
     {
-        if (args.Length == 0)
+        Type screenType = args.Length == 0 ? null : typeof(AdmobManager).Assembly.GetType(args[0]);
+        if (screenType == null || !typeof(MonoBehaviour).IsAssignableFrom(screenType))
         {
             Console.WriteLine("usage: dotnet run --project example -- UI_bottle [open] | UI_story | IndexScene | UI_cat");
             return 1;
@@ -40,7 +41,6 @@ public static class ScreenHost
     public static MonoBehaviour buildScreenFunction(string screenName, bool openBool = false)
     {
         Type screenType = typeof(AdmobManager).Assembly.GetType(screenName);
-        if (screenType == null || !typeof(MonoBehaviour).IsAssignableFrom(screenType)) throw new ArgumentException("unknown screen: " + screenName);
 
         foreach (Type managerType in new[] { typeof(AdmobManager), typeof(AudioManager), typeof(FadeManager) })
         {
