@@ -22,13 +22,11 @@ public static class ScreenHost
 
     public static int Main(string[] args)
     {
-        Type screenType = args.Length == 0 ? null : typeof(AdmobManager).Assembly.GetType(args[0]);
-        if (screenType == null || !typeof(MonoBehaviour).IsAssignableFrom(screenType))
+        if (args.Length == 0 || buildScreenFunction(args[0], args.Length > 1 && args[1] == "open") == null)
         {
             Console.WriteLine("usage: dotnet run --project example -- UI_bottle [open] | UI_story | IndexScene | UI_cat");
             return 1;
         }
-        buildScreenFunction(args[0], args.Length > 1 && args[1] == "open");
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -37,10 +35,12 @@ public static class ScreenHost
         return 0;
     }
 
-    // "open" loads the screen's scene over IndexScene's, as the game opens a found bottle.
+    // "open" loads the screen's scene over IndexScene's, as the game opens a found bottle. An
+    // unknown screen gives null.
     public static MonoBehaviour buildScreenFunction(string screenName, bool openBool = false)
     {
         Type screenType = typeof(AdmobManager).Assembly.GetType(screenName);
+        if (screenType == null || !typeof(MonoBehaviour).IsAssignableFrom(screenType)) return null;
 
         foreach (Type managerType in new[] { typeof(AdmobManager), typeof(AudioManager), typeof(FadeManager) })
         {
