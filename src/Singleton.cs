@@ -31,7 +31,8 @@ public class Singleton
 
         foreach (string pair in ObscuredPrefs.GetString("haveFishString").Split(',', StringSplitOptions.RemoveEmptyEntries))
         {
-            dictionary[pair.Split(':')[0]] = long.Parse(pair.Split(':')[1]);
+            string[] keyCountArray = pair.Split(':');
+            dictionary[keyCountArray[0]] = long.Parse(keyCountArray[1]);
         }
 
         return dictionary;
