@@ -33,6 +33,7 @@ public class AdmobManager : SingletonMonoBehaviour<AdmobManager>
 
 	public void RequestBanner(bool up = false){
 		if (this.bannerView == null || up != nowUpBool) {
+			BannerHide();
 			#if UNITY_ANDROID
 			string adUnitId = "YOUR_BANNER_AD_UNIT_ID";
 			#elif UNITY_IPHONE
@@ -40,7 +41,7 @@ public class AdmobManager : SingletonMonoBehaviour<AdmobManager>
 			#else
 			string adUnitId = "unexpected_platform";
 			#endif
-				this.bannerView = new BannerView (adUnitId, AdSize.Banner, AdPosition.Bottom);
+				this.bannerView = new BannerView (adUnitId, AdSize.Banner, up ? AdPosition.Top : AdPosition.Bottom);
 				AdRequest request = new AdRequest.Builder()
 					.AddTestDevice("SIMULATOR")
 					.Build();
@@ -90,7 +91,8 @@ public class AdmobManager : SingletonMonoBehaviour<AdmobManager>
 		RequestInterstitial ();
 	}
 	public void InterstitialDestroy(){
-		if (this.is_close_interstitial) {
+		// A closed interstitial is destroyed by RequestInterstitial; one still open is destroyed here.
+		if (!this.is_close_interstitial && this.interstitial != null) {
 			this.interstitial.Destroy ();
 		}
 		RequestInterstitial ();

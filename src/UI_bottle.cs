@@ -722,20 +722,20 @@ public class UI_bottle : MonoBehaviour
 
     /// <summary>
     /// Joins the non-empty pages with "[page]". Any "[page]" or "[id]" typed by the player is
-    /// stripped first so it cannot create extra page breaks. Empty pages are removed from
-    /// draftStringList itself, not only from the output.
+    /// stripped first so it cannot create extra page breaks. Empty pages are left out of the output
+    /// only, so draftStringList still matches draftIdInt when the player returns to the composer.
     /// </summary>
     string returnMessageString()
     {
         string outputString = string.Empty;
 
-        draftStringList.RemoveAll((s) => s == string.Empty);
+        List<string> pageStringList = draftStringList.FindAll((s) => s != string.Empty);
 
-        for (int i = 0; i < draftStringList.Count; i++)
+        for (int i = 0; i < pageStringList.Count; i++)
         {
-            outputString += draftStringList[i].Replace("[page]", string.Empty).Replace("[id]", string.Empty);
+            outputString += pageStringList[i].Replace("[page]", string.Empty).Replace("[id]", string.Empty);
 
-            if (i != (draftStringList.Count) - 1 && draftStringList.Count != 0)
+            if (i != (pageStringList.Count) - 1 && pageStringList.Count != 0)
             {
                 outputString += "[page]";
             }
@@ -1133,9 +1133,9 @@ public class UI_bottle : MonoBehaviour
         else
         {
             // Translated pages are indexed by messageIdInt, while the next/prev bounds use
-            // messageStringList. The two lists can differ in length if the service changes the
-            // newline runs.
-            infoPanelGameObject.transform.Find("infoPanel").Find("infoText").GetComponent<Text>().text = messageTranslateStringList[messageIdInt];
+            // messageStringList. The two lists can differ in length (an error page, or the service
+            // changing the newline runs), so pages past the translation show its last page.
+            infoPanelGameObject.transform.Find("infoPanel").Find("infoText").GetComponent<Text>().text = messageTranslateStringList[Mathf.Min(messageIdInt, messageTranslateStringList.Count - 1)];
         }
     }
 

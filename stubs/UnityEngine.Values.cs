@@ -69,6 +69,7 @@ namespace UnityEngine
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Max(params float[] values) { return values.Length == 0 ? 0f : System.Linq.Enumerable.Max(values); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+        public static int Min(int a, int b) { return Math.Min(a, b); }
     }
 
     public struct Color

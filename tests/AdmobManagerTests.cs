@@ -42,6 +42,11 @@ public class AdmobManagerTests : TestBase
         logList.Clear();
         ScreenHost.buildScreenFunction("UI_story");
         Assert.Equal(new[] { "BannerView unexpected_platform Bottom", "BannerView.LoadAd", "BannerView.Show" }, logList.FindAll(line => line.StartsWith("BannerView")));
+
+        // Moving it up replaces the bottom banner.
+        logList.Clear();
+        AdmobManager.Instance.RequestBanner(true);
+        Assert.Equal(new[] { "BannerView.Destroy", "BannerView unexpected_platform Top", "BannerView.LoadAd" }, logList);
     }
 
     [Fact]

@@ -290,12 +290,20 @@ public class UI_bottleTests : TestBase
         Assert.False(bottle.windowPanelGameObject.activeSelf);
         Assert.Equal(29L, (long)Singleton.haveFishDictionary["fish"]);
 
+        // Posted from a new empty page: back in the composer, typing goes on that page.
         Singleton.haveFishDictionary["fish"] = 30;
+        ScreenHost.commandFunction("presentPrevButtonCallback");
+        ScreenHost.commandFunction("sendNextPageButtonCallback");
+        ScreenHost.commandFunction("sendNextButtonCallback");
         Environment.SetEnvironmentVariable("SERVER_URL", "http://127.0.0.1:" + freePortFunction());
         ScreenHost.commandFunction("presentPostButtonCallback");
         Assert.StartsWith("The letter could not be sent.\n[", windowTextFunction(bottle));
         Assert.Equal("Hello", ObscuredPrefs.GetString("draftMessageString"));
         Assert.Equal(30L, (long)Singleton.haveFishDictionary["fish"]);
+        ScreenHost.commandFunction("setBottleErrorCloseButtonCallback");
+        ScreenHost.commandFunction("presentPrevButtonCallback");
+        ScreenHost.commandFunction("type World");
+        ScreenHost.commandFunction("sendNextButtonCallback");
 
         // A server that answers 404 to everything.
         HttpListener listener = new HttpListener();
@@ -307,7 +315,7 @@ public class UI_bottleTests : TestBase
         ScreenHost.commandFunction("presentPostButtonCallback");
         listener.Close();
         Assert.Equal("The server is under maintenance.\n[404 Not Found]", windowTextFunction(bottle));
-        Assert.Equal("Hello", ObscuredPrefs.GetString("draftMessageString"));
+        Assert.Equal("Hello[page]World", ObscuredPrefs.GetString("draftMessageString"));
     }
 
     [Fact]
