@@ -890,7 +890,7 @@ public class UI_bottle : MonoBehaviour
         orderList.Add("shell");
         orderList.Add("other");
 
-        int ii = 0;
+        int presentCountInt = 0;
         for (int o = 0; o < orderList.Count; o++)
         {
             foreach (KeyValuePair<string, int> pair in myDictionary)
@@ -904,14 +904,14 @@ public class UI_bottle : MonoBehaviour
                     if ((ScriptLocalization.Get("fish/name/" + pair.Key)) != string.Empty)
                     {
                         addPresentThumbnailFunction(pair.Key);
-                        ii++;
+                        presentCountInt++;
                     }
                 }
             }
         }
 
         // Height uses the count actually added, 4 per row of 108 plus 10 padding.
-        contentsPresentGameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(408, 10 + (108 * Mathf.CeilToInt((ii / 4f))));
+        contentsPresentGameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(408, 10 + (108 * Mathf.CeilToInt((presentCountInt / 4f))));
 
         presentHeaderSetGameObject.transform.Find("Text").GetComponent<Text>().text = ScriptLocalization.Get("ui/bottle/title_present");
     }
@@ -1341,12 +1341,12 @@ public class UI_bottle : MonoBehaviour
 
         prefab.GetComponent<Button>().onClick.AddListener(() => presentThumbnailSelectButtonCallback(prefab));
 
-        Singleton.FishClass ccc = JsonUtility.FromJson<Singleton.FishClass>(ScriptLocalization.Get("fish/param/" + key));
+        Singleton.FishClass fishClass = JsonUtility.FromJson<Singleton.FishClass>(ScriptLocalization.Get("fish/param/" + key));
         // Large icons are shrunk to their param scale; sizes above 1 are never used, so icons
         // never grow.
-        if (ccc.scale < 1f)
+        if (fishClass.scale < 1f)
         {
-            prefab.transform.Find("Image").localScale = new Vector3(ccc.scale, ccc.scale, ccc.scale);
+            prefab.transform.Find("Image").localScale = new Vector3(fishClass.scale, fishClass.scale, fishClass.scale);
         }
         else
         {
