@@ -198,7 +198,7 @@ public class UI_story : MonoBehaviour
     // 新しく追加した時のサムネイル
     void addThumbnailFunction(string key)
     {
-        Singleton.StoryClass StoryClass = JsonUtility.FromJson<Singleton.StoryClass>(loadFileFunction(key));
+        Singleton.StoryClass storyClass = JsonUtility.FromJson<Singleton.StoryClass>(loadFileFunction(key));
         GameObject prefab = Instantiate(Resources.Load("Prefabs/UI/thumbnailStoryButton")) as GameObject;
         // The object name is the story key, and opening, deleting and sharing all read it back
         // from here.
@@ -210,12 +210,12 @@ public class UI_story : MonoBehaviour
         prefab.transform.localPosition = new Vector3(0, 0, 0);
         prefab.GetComponent<Button>().onClick.AddListener(() => { thumbnailButtonCallback(prefab); });
         prefab.transform.Find("shareButton").GetComponent<Button>().onClick.AddListener(() => { shareButtonCallback(prefab); });
-        prefab.transform.Find("titleText").GetComponent<Text>().text = StoryClass.title;
+        prefab.transform.Find("titleText").GetComponent<Text>().text = storyClass.title;
         Dictionary<string, int> catDic = new Dictionary<string, int>();
-        for(int i = 0; i < StoryClass.talk_a.Count; i++) {
-            string charA = StoryClass.talk_a[i].character_a_setting.character;
-            string charB = StoryClass.talk_a[i].character_b_setting.character;
-            string charC = StoryClass.talk_a[i].character_c_setting.character;
+        for(int i = 0; i < storyClass.talk_a.Count; i++) {
+            string charA = storyClass.talk_a[i].character_a_setting.character;
+            string charB = storyClass.talk_a[i].character_b_setting.character;
+            string charC = storyClass.talk_a[i].character_c_setting.character;
             // The first sighting stores 0 and each repeat adds 1, so counts are occurrences minus
             // one and the ordering comes out the same.
             if (catDic.ContainsKey(charA)) { catDic[charA] += 1; } else { catDic.Add(charA, 0); }
@@ -299,10 +299,10 @@ public class UI_story : MonoBehaviour
     public void shareButtonCallback(GameObject go)
     {
         SingletonMonoBehaviour<AudioManager>.Instance.PlaySE("click_1");
-        Singleton.StoryClass StoryClass = JsonUtility.FromJson<Singleton.StoryClass>(loadFileFunction(go.name));
-        string string1 = "http://app.story-share.example/cat/?" + go.name;
+        Singleton.StoryClass storyClass = JsonUtility.FromJson<Singleton.StoryClass>(loadFileFunction(go.name));
+        string shareUrlString = "http://app.story-share.example/cat/?" + go.name;
         // Placeholders are {0} title, {1} " by " plus author, {2} hashtag and {3} share link.
-        string finStr = string.Format(ScriptLocalization.Get("ui/story/info_share"), StoryClass.title, " by " + StoryClass.name, ScriptLocalization.Get("ui/common/hashtag_story"), string1);
+        string finStr = string.Format(ScriptLocalization.Get("ui/story/info_share"), storyClass.title, " by " + storyClass.name, ScriptLocalization.Get("ui/common/hashtag_story"), shareUrlString);
         SocialConnector.SocialConnector.Share(finStr); 
     }
 
