@@ -234,7 +234,7 @@ public class UI_bottle : MonoBehaviour
     public void getPresentOkButtonCallback()
     {
         AudioManager
-        .Instance.PlaySE("click_1", false); ; SceneManager.UnloadScene("UI_bottle");
+        .Instance.PlaySE("click_1", false); SceneManager.UnloadScene("UI_bottle");
 
         AdmobManager.Instance.InterstitialShow();
     }
@@ -262,7 +262,7 @@ public class UI_bottle : MonoBehaviour
         }
         else
         {
-            windowPanelGameObject.transform.Find("window").Find("Text").GetComponent<Text>().text = ScriptLocalization.Get("ui/error/make") + "\n[" + error + "]"; ;
+            windowPanelGameObject.transform.Find("window").Find("Text").GetComponent<Text>().text = ScriptLocalization.Get("ui/error/make") + "\n[" + error + "]";
         }
 
         loadingPanelGameObject.SetActive(false);
@@ -273,7 +273,7 @@ public class UI_bottle : MonoBehaviour
     public void setBottleErrorCloseButtonCallback()
     {
         AudioManager
-        .Instance.PlaySE("click_1", false); ; windowPanelGameObject.SetActive(false);
+        .Instance.PlaySE("click_1", false); windowPanelGameObject.SetActive(false);
     }
 
     void openWindow(string str = "")
@@ -1253,7 +1253,7 @@ public class UI_bottle : MonoBehaviour
 
         changeMessageFunction();
 
-        string[] dateStrArray = go.name.Split('_')[0].ToString().Split('-');
+        string[] dateStrArray = go.name.Split('_')[0].Split('-');
 
         headerSetGameObject.transform.Find("Text").GetComponent<Text>().text = dateStrArray[0] + "/" + dateStrArray[1];
 
@@ -1284,7 +1284,7 @@ public class UI_bottle : MonoBehaviour
         prefab.transform.localScale = new Vector3(1, 1, 1);
         prefab.transform.localPosition = new Vector3(0, 0, 0);
 
-        string[] dateStrArray = key.Split('_')[0].ToString().Split('-');
+        string[] dateStrArray = key.Split('_')[0].Split('-');
 
         // For "ja" the third date part is shown first; other languages keep the stored order.
         if (LocalizationManager.CurrentLanguageCode == "ja")
