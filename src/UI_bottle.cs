@@ -860,7 +860,7 @@ public class UI_bottle : MonoBehaviour
             GameObject.Destroy(n.gameObject);
         }
 
-        Dictionary<string, int> myDictionary = new Dictionary<string, int>();
+        Dictionary<string, int> presentFishDictionary = new Dictionary<string, int>();
 
         foreach (KeyValuePair<string, ObscuredLong> pair in Singleton.haveFishDictionary)
         {
@@ -869,13 +869,13 @@ public class UI_bottle : MonoBehaviour
             {
                 if (fishClass.notForSale != 1)
                 {
-                    myDictionary.Add(pair.Key, fishClass.rare);
+                    presentFishDictionary.Add(pair.Key, fishClass.rare);
                 }
             }
 
         }
 
-        foreach (KeyValuePair<string, int> pair in myDictionary)
+        foreach (KeyValuePair<string, int> pair in presentFishDictionary)
         {
             System.Console.WriteLine(pair);
         }
@@ -893,7 +893,7 @@ public class UI_bottle : MonoBehaviour
         int presentCountInt = 0;
         for (int o = 0; o < orderList.Count; o++)
         {
-            foreach (KeyValuePair<string, int> pair in myDictionary)
+            foreach (KeyValuePair<string, int> pair in presentFishDictionary)
             {
 
                 Singleton.FishClass fishClass = JsonUtility.FromJson<Singleton.FishClass>(ScriptLocalization.Get("fish/param/" + pair.Key));
